@@ -128,6 +128,8 @@ public class Daifu : SpawnBase
     private void ReadPlayerData()
     {
         myhealth.OnStart += GetAttack;
+        myhealth.OnHurt += GetAttack;
+        myhealth.OnDie += PlayerOnDie;
         myhealth.OnStart += delegate
         {
             AllSun = DataSave.DataSaveCenter.AllSun;
@@ -459,14 +461,13 @@ public class Daifu : SpawnBase
                 Myanimator.Play("ShotGun_Shoot", 1);
             }
 
-        // Touch slots 1 and 2 both read the Swap_1 and StartPos_1 actions, so slot 2 duplicates
-        // slot 1.
+        // Touch slots 0, 1 and 2 each read their own Swap_N and StartPos_N actions.
         Hand_Delta_0 = MyPlayerInput.Daifu.Swap_0.ReadValue<Vector2>();
         Start_point_0 = MyPlayerInput.Daifu.StartPos_0.ReadValue<Vector2>();
         Hand_Delta_1 = MyPlayerInput.Daifu.Swap_1.ReadValue<Vector2>();
         Start_point_1 = MyPlayerInput.Daifu.StartPos_1.ReadValue<Vector2>();
-        Hand_Delta_2 = MyPlayerInput.Daifu.Swap_1.ReadValue<Vector2>();
-        Start_point_2 = MyPlayerInput.Daifu.StartPos_1.ReadValue<Vector2>();
+        Hand_Delta_2 = MyPlayerInput.Daifu.Swap_2.ReadValue<Vector2>();
+        Start_point_2 = MyPlayerInput.Daifu.StartPos_2.ReadValue<Vector2>();
         Hand_Swap_Direction = Vector2.zero;
         // Only touches that begin right of x = 1200 steer aiming. A later slot overrides an
         // earlier one.

@@ -1,0 +1,28 @@
+using System.Collections;
+using UnityEngine;
+
+public class CameraShake : MonoBehaviour
+{
+    public float Strength = 0.1f;
+    public float Duration = 0.2f;
+
+    /// <summary>
+    /// 震屏: stronger for a higher level
+    /// </summary>
+    public void Shake(int level)
+    {
+        StartCoroutine(Shaking(Strength * (level + 1)));
+    }
+
+    private IEnumerator Shaking(float strength)
+    {
+        for (float t = 0; t < Duration; t += Time.deltaTime)
+        {
+            strength = -strength;
+            transform.localPosition = Vector3.right * strength;
+            yield return null;
+        }
+
+        transform.localPosition = Vector3.zero;
+    }
+}
