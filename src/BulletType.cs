@@ -1,6 +1,4 @@
-/// <summary>
-/// 子弹类型, one for each weapon ID
-/// </summary>
+// 子弹类型, one for each weapon ID
 public enum BulletType
 {
     ShotGun = 1,

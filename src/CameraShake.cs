@@ -6,9 +6,7 @@ public class CameraShake : MonoBehaviour
     public float Strength = 0.1f;
     public float Duration = 0.2f;
 
-    /// <summary>
-    /// 震屏: stronger for a higher level
-    /// </summary>
+    // 震屏: stronger for a higher level
     public void Shake(int level)
     {
         StartCoroutine(Shaking(Strength * (level + 1)));

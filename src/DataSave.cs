@@ -1,8 +1,6 @@
 using System;
 
-/// <summary>
-/// 存档, with the starting values of a fresh save
-/// </summary>
+// 存档, with the starting values of a fresh save
 [Serializable]
 public class DataSave
 {

@@ -17,9 +17,7 @@ public class GameCenter : MonoBehaviour
     public Text SunText;
     public Text BrainsText;
 
-    /// <summary>
-    /// 相机, kept on the player and ahead in the facing direction
-    /// </summary>
+    // 相机, kept on the player and ahead in the facing direction
     public Transform MainCamera;
 
     public float CameraAhead = 3;
@@ -48,9 +46,7 @@ public class GameCenter : MonoBehaviour
         MainCamera.position = new Vector3(pos.x + faceDirection * CameraAhead, pos.y, MainCamera.position.z);
     }
 
-    /// <summary>
-    /// 从对象池取出: a hidden object of that prefab, or a new one
-    /// </summary>
+    // 从对象池取出: a hidden object of that prefab, or a new one
     public GameObject GetObject(GameObject prefab, Vector3 position, Quaternion rotation)
     {
         if (!Pool.TryGetValue(prefab.name, out var pooled))
@@ -70,9 +66,7 @@ public class GameCenter : MonoBehaviour
         return obj;
     }
 
-    /// <summary>
-    /// 放回对象池: hidden after that time
-    /// </summary>
+    // 放回对象池: hidden after that time
     public void PutObject(GameObject obj, float seconds)
     {
         StartCoroutine(延迟执行(seconds, () => obj.SetActive(false)));

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// 一把武器的贴图
-/// </summary>
+// 一把武器的贴图
 [Serializable]
 public class GunSprite
 {
@@ -18,9 +16,7 @@ public class Gun : MonoBehaviour
     public int BulletThrough;
     public float AdditiveMeleeDamage = -30;
 
-    /// <summary>
-    /// 武器贴图: weapon ID n is entry n - 1
-    /// </summary>
+    // 武器贴图: weapon ID n is entry n - 1
     public List<GunSprite> AllGunSprite = new List<GunSprite>();
 
     [NonSerialized] public BulletType bullet_type = BulletType.ShotGun;
@@ -44,9 +40,7 @@ public class Gun : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// 换弹动画结束的事件
-    /// </summary>
+    // 换弹动画结束的事件
     public void ReloadOver()
     {
         Reloading = false;
@@ -105,9 +99,7 @@ public class Gun : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// 蓄力倍数, for the next swing
-    /// </summary>
+    // 蓄力倍数, for the next swing
     public void SetMeleeDamageMutiple(float multiple)
     {
         MeleeDamageMutiple = multiple;

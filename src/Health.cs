@@ -5,9 +5,7 @@ public class Health : MonoBehaviour
 {
     public float CurrentHealth = 100;
 
-    /// <summary>
-    /// 无敌: no damage while true
-    /// </summary>
+    // 无敌: no damage while true
     public bool God;
 
     [NonSerialized] public Vector2 EndHitDirection;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.InputSystem;
 
-/// <summary>
-/// 输入动作生成的类: the action map Daifu
-/// </summary>
+// 输入动作生成的类: the action map Daifu
 public class PlayerInput : IDisposable
 {
     public readonly DaifuActions Daifu = new DaifuActions();

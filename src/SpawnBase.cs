@@ -5,9 +5,7 @@ public class SpawnBase : MonoBehaviour
 {
     public UnityEvent MyBaseUpdate = new UnityEvent();
 
-    /// <summary>
-    /// 脚下地面的标签
-    /// </summary>
+    // 脚下地面的标签
     public string FootTag = "";
 
     private void Update()
