@@ -114,7 +114,7 @@ public class Level
         switch (w[0])
         {
             case "save":
-                var field = typeof(DataSave).GetField(w[1]);
+                var field = typeof(DataSave).GetField(w[1]) ?? throw new ArgumentException("no save field " + w[1]);
                 field.SetValue(DataSave.DataSaveCenter, Convert.ChangeType(Number(w[2]), field.FieldType));
                 break;
             case "hold":
