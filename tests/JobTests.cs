@@ -117,13 +117,15 @@ public class JobTests
     [Fact]
     public void AimBySwipe()
     {
-        var l = Play("", "frames 1", "hold StartPos_2 1300 500", "hold Swap_2 -100 0", "frames 2");
+        var l = Play("", "frames 1");
+        var up = l.Player.BodyBone.up;
+        l.Run("hold StartPos_2 1300 500", "hold Swap_2 0 49", "frames 9");
+        Assert.NotEqual(up, l.Player.BodyBone.up);
+        // Aim raised to 800: 90.7 degrees from the facing, just outside the 60..90 dead band, so it turns.
+        l.Run("hold Swap_2 -100 0", "frames 2");
         Assert.Equal(-1, l.Player.FaceDirection);
         Assert.True(l.Player.transform.localScale.x < 0);
         Assert.True(l.Center.MainCamera.position.x < l.Player.transform.position.x);
-        var up = l.Player.BodyBone.up;
-        l.Run("hold Swap_2 0 100", "frames 2");
-        Assert.NotEqual(up, l.Player.BodyBone.up);
     }
 
     [Theory]
