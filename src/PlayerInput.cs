@@ -21,18 +21,12 @@ public class PlayerInput : IDisposable
 
     public class DaifuActions
     {
-        public readonly InputAction Horizontal = new InputAction();
-        public readonly InputAction Rush = new InputAction();
-        public readonly InputAction Fire = new InputAction();
-        public readonly InputAction Jump = new InputAction();
-        public readonly InputAction Reload = new InputAction();
-        public readonly InputAction Melee = new InputAction();
-        public readonly InputAction Swap_0 = new InputAction();
-        public readonly InputAction Swap_1 = new InputAction();
-        public readonly InputAction Swap_2 = new InputAction();
-        public readonly InputAction StartPos_0 = new InputAction();
-        public readonly InputAction StartPos_1 = new InputAction();
-        public readonly InputAction StartPos_2 = new InputAction();
+        public readonly InputAction Horizontal = new InputAction(), Rush = new InputAction(), Fire = new InputAction(),
+            Jump = new InputAction(), Reload = new InputAction(), Melee = new InputAction();
+
+        // 触摸: the swipe delta and the start position of each touch slot
+        public readonly InputAction Swap_0 = new InputAction(), Swap_1 = new InputAction(), Swap_2 = new InputAction(),
+            StartPos_0 = new InputAction(), StartPos_1 = new InputAction(), StartPos_2 = new InputAction();
 
         public IEnumerable<InputAction> All() => GetType().GetFields().Select(f => (InputAction)f.GetValue(this));
     }
