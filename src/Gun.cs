@@ -50,10 +50,11 @@ public class Gun : MonoBehaviour
     {
         // The barrel points along the aim, opposite the body bone's up.
         Vector2 dire = -transform.up;
+        var hits = Physics2D.RaycastAll(transform.position, dire, ShootDistance, 1 << 7 | 1 << 10);
         for (int i = 0; i < BulletCount; i++)
         {
             int struck = 0;
-            foreach (var hit in Physics2D.RaycastAll(transform.position, dire, ShootDistance, 1 << 7 | 1 << 10))
+            foreach (var hit in hits)
             {
                 var health = hit.collider.GetComponent<Health>();
                 if (!health)
