@@ -80,9 +80,9 @@ public class Daifu : SpawnBase
         {
             // Landing only resets state when the player was in a Sky_Fall phase. It clears the
             // jump count and the air-shot counter, zeroes velocity, plays the landing animation
-            // and re-arms the fall detection in JudgeIsFall. This runs before the backing field is
-            // written, so it fires even when value is false.
-            if (JudgeState.Contains("Sky_Fall"))
+            // and re-arms the fall detection in JudgeIsFall. Leaving the ground (value false)
+            // resets nothing.
+            if (value && JudgeState.Contains("Sky_Fall"))
             {
                 isjump = 0;
                 SkyShootForceTimes = 0;
@@ -748,6 +748,12 @@ public class Daifu : SpawnBase
                     {
                         temp = hitnow.collider;
                     }
+                }
+
+                // A prop already struck this swing is not struck again for a target behind it.
+                if (AttackedAimes.Contains(temp.gameObject))
+                {
+                    continue;
                 }
 
                 var hitdire = (BodyAttackPos.position - BeginBodyAttackPos).normalized;

@@ -101,6 +101,11 @@ public class JobTests
         l.Player.transform.position = new Vector3(45, 0, 0);
         l.Run("frames 60");
         Assert.Equal(-5f, l.Player.transform.position.y);
+        // A jump tapped on the ground that leaves the foot probes in one frame is no landing.
+        l.Player.transform.position = Vector3.zero;
+        l.Player.JumpStrenth = new Vector2(0, 1500);
+        l.Run("frames 1", "hold Jump", "release Jump", "frames 1");
+        Assert.Equal(1, l.Player.isjump);
     }
 
     [Fact]
@@ -193,9 +198,8 @@ public class JobTests
     [Fact]
     public void PropInTheWayTakesTheBodyBlow()
     {
-        var l = At(4, "event BodyPhysicsAttackBegin", "event BodyAttack");
-        Assert.Equal(100f, l.Enemy.CurrentHealth);
-        Assert.True(l.Prop.CurrentHealth < 50);
+        var l = At(4, "event BodyPhysicsAttackBegin", "event BodyAttack", "event BodyAttack");
+        Assert.Equal((100f, 20f), (l.Enemy.CurrentHealth, l.Prop.CurrentHealth));
     }
 
     [Fact]
