@@ -229,8 +229,8 @@ public class Daifu : SpawnBase
         // full right takes about 1/6 s, for example 10 frames at 60 fps.
         input_horizontal = Mathf.MoveTowards(input_horizontal, h, Time.deltaTime * 6f);
         input_horizontal = Mathf.Clamp(input_horizontal, -1, 1);
-        // Mathf.Sign returns 1 for zero, so with no input Input_Direction reads as facing right.
-        Input_Direction = (int)Mathf.Sign(h);
+        // With no input Input_Direction follows the facing direction.
+        Input_Direction = h == 0 ? FaceDirection : (int)Mathf.Sign(h);
         Stop = h == 0 ? true : false;
         if (h > 0)
         {
@@ -393,9 +393,9 @@ public class Daifu : SpawnBase
         {
             transform.Translate(input_horizontal * Time.deltaTime * (NowMoveSpeed + RunSpeedAdd), 0,
                 0);
-            Moving = true;
         }
 
+        Moving = !Stop && input_horizontal != 0;
         Myanimator.SetFloat("Move", input_horizontal);
     }
 
