@@ -381,9 +381,6 @@ public class Daifu : SpawnBase
             {
                 input_horizontal = 0;
             }
-
-
-            Moving = false;
         }
 
 
