@@ -231,12 +231,12 @@ public class Daifu : SpawnBase
         input_horizontal = Mathf.Clamp(input_horizontal, -1, 1);
         // With no input Input_Direction follows the facing direction.
         Input_Direction = h == 0 ? FaceDirection : (int)Mathf.Sign(h);
-        Stop = h == 0 ? true : false;
+        Stop = h == 0;
         if (h > 0)
         {
             // The run bonus builds only while holding right, at 4 per second, and caps at 10 after
             // 2.5 s. Any other input, including left, resets it to 0.
-            RunSpeedAdd = Mathf.Clamp(RunSpeedAdd += Time.deltaTime * 4, 0, 10);
+            RunSpeedAdd = Mathf.Clamp(RunSpeedAdd + Time.deltaTime * 4, 0, 10);
         }
         else
         {
@@ -252,10 +252,10 @@ public class Daifu : SpawnBase
             AdjustBodyDirection();
             // Two short downward probes sit just outside each foot, 0.2 beyond the side offsets
             // and 0.1 up, against layer 3. Either one hitting counts as grounded.
-            RaycastHit2D Hit_left_bottom = MyTools.CreateOffsetRaycast2D((Vector2)transform.position,
+            RaycastHit2D Hit_left_bottom = MyTools.CreateOffsetRaycast2D(transform.position,
                 new Vector2(LeftPosOffset - 0.2f, 0.1f), Vector2.down, 0.5f, 1 << 3);
 
-            RaycastHit2D Hit_right_bottom = MyTools.CreateOffsetRaycast2D((Vector2)transform.position,
+            RaycastHit2D Hit_right_bottom = MyTools.CreateOffsetRaycast2D(transform.position,
                 new Vector2(RightPosOffset + 0.2f, 0.1f), Vector2.down, 0.5f, 1 << 3);
 
 
@@ -351,9 +351,8 @@ public class Daifu : SpawnBase
         }
 
         BodyBone.up = nowdirection;
-        var temptDirection = Vector2.right * FaceDirection;
 
-        MouseAngle = Vector2.Angle(temptDirection, nowdirection);
+        MouseAngle = Vector2.Angle(Vector2.right * FaceDirection, nowdirection);
         beforeRotateDirection = nowdirection;
     }
 
@@ -366,9 +365,9 @@ public class Daifu : SpawnBase
     {
         // Side probes start 3 units up and check 1 unit outward against layers 3 and 14. They stop
         // only input pushing into a wall; input away from it is kept.
-        RaycastHit2D leftradtcast = MyTools.CreateOffsetRaycast2D((Vector2)transform.position,
+        RaycastHit2D leftradtcast = MyTools.CreateOffsetRaycast2D(transform.position,
             new Vector2(LeftPosOffset, 3), Vector2.left, 1f, 1 << 3 | 1 << 14);
-        RaycastHit2D rightraycast = MyTools.CreateOffsetRaycast2D((Vector2)transform.position,
+        RaycastHit2D rightraycast = MyTools.CreateOffsetRaycast2D(transform.position,
             new Vector2(RightPosOffset, 3), Vector2.right, 1f, 1 << 3 | 1 << 14);
         if (leftradtcast || rightraycast)
         {
@@ -598,7 +597,7 @@ public class Daifu : SpawnBase
         // The dash moves the object to layer 8, and RushOver restores layer 9. The two calls must
         // stay paired, or the player keeps the dash layer.
         gameObject.layer = 8;
-        RunSpeedAdd = Mathf.Clamp(RunSpeedAdd += 6, 0, 10);
+        RunSpeedAdd = Mathf.Clamp(RunSpeedAdd + 6, 0, 10);
         rushdirection = FaceDirection;
     }
 
@@ -639,7 +638,7 @@ public class Daifu : SpawnBase
         // Dash displacement only applies on frames where Move set Moving, so blocked or idle
         // frames do not slide.
         if (Moving)
-            transform.Translate((float)rushdirection * Vector2.right * (float)Speed * Time.deltaTime);
+            transform.Translate(rushdirection * Vector2.right * Speed * Time.deltaTime);
     }
 
     public void WaveGunOver()
@@ -735,7 +734,7 @@ public class Daifu : SpawnBase
                 // A ray from the body bone along the swing, up to 6 units on layer 7. If it hits
                 // something with Tools, that point becomes the hit position, and a living target
                 // there replaces the overlapped one.
-                hitnow = MyTools.CreateOffsetRaycast2D((Vector2)BodyBone.position, Vector2.zero, (Vector2)dire, 6f,
+                hitnow = MyTools.CreateOffsetRaycast2D(BodyBone.position, Vector2.zero, dire, 6f,
                     1 << 7);
                 Vector3 hitpos = BodyAttackPos.position;
                 if (hitnow.collider?.GetComponent<Tools>() != null)
