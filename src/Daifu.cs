@@ -64,7 +64,7 @@ public class Daifu : SpawnBase
     [NonSerialized] public List<float> prevelocity = new List<float>();
     [NonSerialized] public List<bool> IsGrounds = new List<bool>();
     public bool isground;
-    private bool isgournd__Judge;
+    private bool isgroundJudge;
 
     public Transform GunPos;
     public Transform BodyBone;
@@ -215,7 +215,7 @@ public class Daifu : SpawnBase
     public bool Shoot;
     public int isjump;
     public Health myhealth;
-    private float nowrushpcd;
+    private float nowrushcd;
     private bool Isrun;
     private bool Isrush;
     public bool Moving;
@@ -283,9 +283,9 @@ public class Daifu : SpawnBase
                 IsGrounds.RemoveAt(100);
             }
 
-            if (nowrushpcd > 0)
+            if (nowrushcd > 0)
             {
-                nowrushpcd -= Time.deltaTime;
+                nowrushcd -= Time.deltaTime;
             }
 
             // Hard floor: the player is never allowed below Ground_min while controllable.
@@ -299,7 +299,7 @@ public class Daifu : SpawnBase
 
     public void RushCDOVER()
     {
-        nowrushpcd = 0;
+        nowrushcd = 0;
     }
 
 
@@ -365,13 +365,13 @@ public class Daifu : SpawnBase
     {
         // Side probes start 3 units up and check 1 unit outward against layers 3 and 14. They stop
         // only input pushing into a wall; input away from it is kept.
-        RaycastHit2D leftradtcast = MyTools.CreateOffsetRaycast2D(transform.position,
+        RaycastHit2D leftraycast = MyTools.CreateOffsetRaycast2D(transform.position,
             new Vector2(LeftPosOffset, 3), Vector2.left, 1f, 1 << 3 | 1 << 14);
         RaycastHit2D rightraycast = MyTools.CreateOffsetRaycast2D(transform.position,
             new Vector2(RightPosOffset, 3), Vector2.right, 1f, 1 << 3 | 1 << 14);
-        if (leftradtcast || rightraycast)
+        if (leftraycast || rightraycast)
         {
-            if (leftradtcast && input_horizontal < 0)
+            if (leftraycast && input_horizontal < 0)
             {
                 input_horizontal = 0;
             }
@@ -399,22 +399,22 @@ public class Daifu : SpawnBase
     {
         // Footstep events named with 踩草地 only sound while moving, and switch to the rooftop sound
         // when FootTag contains 瓦片. Any other name plays as given.
-        var temp = AudioName.Contains("踩草地");
-        if (!temp)
+        var isFootstep = AudioName.Contains("踩草地");
+        if (!isFootstep)
         {
             MasterAudio.PlaySound3DAtVector3(AudioName, transform.position);
             return;
         }
 
-        if (temp && input_horizontal != 0)
+        if (isFootstep && input_horizontal != 0)
         {
-            var part = "踩草地";
+            var sound = "踩草地";
             if (FootTag.Contains("瓦片"))
             {
-                part = "踩房顶";
+                sound = "踩房顶";
             }
 
-            MasterAudio.PlaySound3DAtVector3(part, transform.position);
+            MasterAudio.PlaySound3DAtVector3(sound, transform.position);
         }
     }
 
@@ -509,19 +509,19 @@ public class Daifu : SpawnBase
         {
             // A dash needs the cooldown expired and the player on the ground. Input against the
             // facing direction plays the backward dash variant.
-            if (nowrushpcd <= 0 && isjump <= 0)
+            if (nowrushcd <= 0 && isjump <= 0)
             {
                 if (FaceDirection != Input_Direction)
                 {
                     RushBack();
                     MasterAudio.PlaySound3DAtVector3("瞬移", transform.position);
-                    nowrushpcd = RushCD;
+                    nowrushcd = RushCD;
                 }
                 else
                 {
                     Rush();
                     MasterAudio.PlaySound3DAtVector3("瞬移", transform.position);
-                    nowrushpcd = RushCD;
+                    nowrushcd = RushCD;
                 }
             }
         };
@@ -729,7 +729,7 @@ public class Daifu : SpawnBase
         {
             if (a.GetComponent<Health>() && AttackedAimes.Contains(a.gameObject) == false)
             {
-                Collider2D temp = a;
+                Collider2D target = a;
                 var dire = (BodyAttackPos.position - BodyBone.position).normalized;
                 // A ray from the body bone along the swing, up to 6 units on layer 7. If it hits
                 // something with Tools, that point becomes the hit position, and a living target
@@ -742,18 +742,18 @@ public class Daifu : SpawnBase
                     hitpos = hitnow.point;
                     if (hitnow.collider.GetComponent<Health>().CurrentHealth > 0)
                     {
-                        temp = hitnow.collider;
+                        target = hitnow.collider;
                     }
                 }
 
                 // A prop already struck this swing is not struck again for a target behind it.
-                if (AttackedAimes.Contains(temp.gameObject))
+                if (AttackedAimes.Contains(target.gameObject))
                 {
                     continue;
                 }
 
                 var hitdire = (BodyAttackPos.position - BeginBodyAttackPos).normalized;
-                temp.GetComponent<Health>()
+                target.GetComponent<Health>()
                     .Dodelta(HandGun.AdditiveMeleeDamage, hitdire, hitpos, HitType.Melee);
                 var fx = GameCenter.instance.GetObject(GameCenter.instance.AllPrefabs["FightActionFx"],
                     BodyAttackPos.position, Quaternion.identity);
@@ -765,7 +765,7 @@ public class Daifu : SpawnBase
                     Power_shake = true;
                 }
 
-                AttackedAimes.Add(temp.gameObject);
+                AttackedAimes.Add(target.gameObject);
             }
         }
 
@@ -807,7 +807,7 @@ public class Daifu : SpawnBase
 
     public void JudgeIsFall()
     {
-        bool isDowing = true;
+        bool isFalling = true;
         // Falling is assumed until six frames of history exist. After that, any positive vertical
         // velocity among the last six frames means the player is not falling.
         if (prevelocity.Count > 6)
@@ -816,13 +816,13 @@ public class Daifu : SpawnBase
             {
                 if (prevelocity[i] > 0)
                 {
-                    isDowing = false;
+                    isFalling = false;
                     break;
                 }
             }
         }
 
-        if (isDowing && !IsGround && !FallSpeedSettoZero)
+        if (isFalling && !IsGround && !FallSpeedSettoZero)
         {
             JudgeState = "Sky_Fall";
             // FallSpeedSettoZero makes this run once per fall. Landing through the IsGround setter
